@@ -725,10 +725,10 @@ namespace SPSTemplateLanguageConverter
 		{
 			try
 			{
-				// A trailing backslash is forced so that a sibling such as "...\folderX" does not
+				// A trailing directory separator is forced so that a sibling such as "...\folderX" does not
 				// pass as being inside "...\folder". The length test rejects the folder itself.
 				// The comparison ignores case.
-				string baseFolder = Path.GetFullPath(_TemplateFolder).TrimEnd('\\') + "\\";
+				string baseFolder = Path.GetFullPath(_TemplateFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 				string fullPath = Path.GetFullPath(path);
 				return fullPath.Length > baseFolder.Length &&
 					String.Compare(fullPath, 0, baseFolder, 0, baseFolder.Length, true, CultureInfo.InvariantCulture) == 0;
@@ -852,7 +852,7 @@ namespace SPSTemplateLanguageConverter
 				// /Y /E /L "out" "1033-WSS2.0.STP"
 				ProcessStartInfo StartInfo  = new ProcessStartInfo();
 				StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-				StartInfo.FileName=Application.StartupPath + "\\EXTRACT.EXE ";
+				StartInfo.FileName=Application.StartupPath + "\\EXTRACT.EXE";
 				// Unpacks the template into the per-run folder. WaitForExit makes sure the files
 				// exist before manifest.xml is loaded.
 				StartInfo.Arguments ="/Y /E /L \"" + _TemplateFolder + "\" \"" + _TemplateFileNameTextBox.Text+"\"";
@@ -882,7 +882,7 @@ namespace SPSTemplateLanguageConverter
 				if(File.Exists(target)==true)
 					File.Delete(target);
 
-				StartInfo.FileName=Application.StartupPath + "\\CABARC.EXE ";
+				StartInfo.FileName=Application.StartupPath + "\\CABARC.EXE";
 				StartInfo.Arguments ="N \"" + path + "\\" + title + " " + _SelectedLanguageName + extension + "\" \"" + _TemplateFolder +"\\*.*\"";
 				Process CertUtil = Process.Start(StartInfo);
 				// Waiting for exit makes sure the archive is complete before the success message.
