@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using LanraNor.Utilities;
-using LanraNor.Utilities.About;
 using SPSTemplateLanguageConverter;
 using Xunit;
 
