@@ -449,13 +449,13 @@ namespace SPSTemplateLanguageConverter
 			// properties group.
 			_ResizeDialog = false;
 
-			// The worker thread starts before the modal progress dialog opens. The worker closes
-			// the dialog when it finishes, so ShowDialog blocks until loading is done, and
-			// _ResizeDialog can be read safely afterwards.
-			_oCreatorThread = new Thread(new ThreadStart(LoadSelectedFile));
-			_oCreatorThread.Start();
+			// The progress dialog is made before the worker thread starts, so the worker always
+			// closes this dialog. The worker closes it when it finishes, so ShowDialog blocks until
+			// loading is done, and _ResizeDialog can be read safely afterwards.
 			_ProgressDialog = new ProgressDialog();
 			_ProgressDialog.ScrollingText = "Loading selected template file...";
+			_oCreatorThread = new Thread(new ThreadStart(LoadSelectedFile));
+			_oCreatorThread.Start();
 			_ProgressDialog.ShowDialog(this); 
 
 			if(_ResizeDialog)
@@ -540,10 +540,10 @@ namespace SPSTemplateLanguageConverter
 				_PrevouslySelectedItem = null;
 			}
 
-			_oCreatorThread = new Thread(new ThreadStart(CreateNewFile));
-			_oCreatorThread.Start();
 			_ProgressDialog = new ProgressDialog();
 			_ProgressDialog.ScrollingText = "Create template file for selected language...";
+			_oCreatorThread = new Thread(new ThreadStart(CreateNewFile));
+			_oCreatorThread.Start();
 			_ProgressDialog.ShowDialog(this); 
 		}
 
