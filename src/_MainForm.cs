@@ -498,26 +498,30 @@ namespace SPSTemplateLanguageConverter
 				// The element with Id 1002 holds the main toolbar entries. When it is absent the
 				// list stays empty and the dialog is not enlarged.
 				XmlNode AllItems = XmlManifest.DocumentElement.SelectSingleNode("//Element[@Id='1002']");
-				// Both collections are cleared together so that list row indexes and hashtable
-				// keys keep matching.
-				_ToolbarList.Clear();
-				_MaintoolbarLinksListView.Items.Clear();
-				if(AllItems != null)
+				// The list view belongs to the form's thread, so it is filled there.
+				Invoke(new MethodInvoker(delegate
 				{
-					foreach(XmlNode ChildNode in AllItems.ChildNodes)
+					// Both collections are cleared together so that list row indexes and hashtable
+					// keys keep matching.
+					_ToolbarList.Clear();
+					_MaintoolbarLinksListView.Items.Clear();
+					if(AllItems != null)
 					{
-						/// child element named "Element"
-						if (ChildNode.Name=="Element" && ChildNode!=null)
+						foreach(XmlNode ChildNode in AllItems.ChildNodes)
 						{
-							// The key is the row index this item is about to get, and the value is
-							// the live Name attribute node. ProcessManifest writes row i's
-							// translated text straight into that node.
-							_ToolbarList.Add(_MaintoolbarLinksListView.Items.Count,ChildNode.Attributes.GetNamedItem("Name"));
-							_MaintoolbarLinksListView.Items.Add( new ListViewItem(new string[]{ChildNode.Attributes.GetNamedItem("Name").Value,ChildNode.Attributes.GetNamedItem("Name").Value}));
-							_ResizeDialog = true;
+							/// child element named "Element"
+							if (ChildNode.Name=="Element" && ChildNode!=null)
+							{
+								// The key is the row index this item is about to get, and the value is
+								// the live Name attribute node. ProcessManifest writes row i's
+								// translated text straight into that node.
+								_ToolbarList.Add(_MaintoolbarLinksListView.Items.Count,ChildNode.Attributes.GetNamedItem("Name"));
+								_MaintoolbarLinksListView.Items.Add( new ListViewItem(new string[]{ChildNode.Attributes.GetNamedItem("Name").Value,ChildNode.Attributes.GetNamedItem("Name").Value}));
+								_ResizeDialog = true;
+							}
 						}
 					}
-				}
+				}));
 
 
 				_ProgressDialog.Close();
@@ -568,7 +572,7 @@ namespace SPSTemplateLanguageConverter
 			}
 			MessageBox.Show("The new template file was created successfully. \n\nYou can find it in the source template file directory",
 				"LanraNor SPS Template Language  Converter" , MessageBoxButtons.OK , MessageBoxIcon.Information);
-			this.Close();
+			this.Invoke(new MethodInvoker(this.Close));
 
 			#endregion
 		}
@@ -674,11 +678,15 @@ namespace SPSTemplateLanguageConverter
 
 				// This writes the translations into the in-memory manifest through the attribute
 				// nodes captured at load time.
-				foreach(int i in _ToolbarList.Keys)
+				// The list view is read on the form's thread, which owns it.
+				Invoke(new MethodInvoker(delegate
 				{
-					XmlNode node = (XmlNode)_ToolbarList[i];
-						node.Value = _MaintoolbarLinksListView.Items[i].SubItems[1].Text;
-				}
+					foreach(int i in _ToolbarList.Keys)
+					{
+						XmlNode node = (XmlNode)_ToolbarList[i];
+							node.Value = _MaintoolbarLinksListView.Items[i].SubItems[1].Text;
+					}
+				}));
 
 				//// Save New Manifest file
 				XmlManifest.Save(XmlManifestPath);

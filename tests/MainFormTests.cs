@@ -75,7 +75,16 @@ public class MainFormTests : IDisposable
 	{
 		Field<TextBox>("_TemplateFileNameTextBox").Text = template;
 		typeof(_MainForm).GetField("_ProgressDialog", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_Form, new ProgressDialog());
-		Assert.Null(TextOfDialogShownBy(() => Call("LoadSelectedFile")));
+		// Loading runs on a worker thread, as Browse runs it, and a control that the worker
+		// touches fails the run, as under a debugger on Windows.
+		System.Threading.Thread loader = new System.Threading.Thread(() => Call("LoadSelectedFile"));
+		Control.CheckForIllegalCrossThreadCalls = true;
+		Assert.Null(TextOfDialogShownBy(() =>
+		{
+			loader.Start();
+			while(loader.IsAlive)
+				Application.DoEvents();
+		}));
 	}
 
 	// Closes the first dialog that the action opens, so that a modal window fails a test instead
@@ -165,6 +174,8 @@ public class MainFormTests : IDisposable
 		ListView list = Field<ListView>("_MaintoolbarLinksListView");
 		Assert.Equal(new[] { "Home|Home", "Help|Help" }, list.Items.Cast<ListViewItem>().Select(item => item.SubItems[0].Text + "|" + item.SubItems[1].Text));
 		Assert.True(Field<bool>("_ResizeDialog"));
+		// Browse shows the group after a load, which gives the list its window.
+		Field<GroupBox>("_SiteLanguagePropertiesgroupBox").Visible = true;
 
 		Load(MakeTemplate(string.Format(Manifest, "00000001.000", "1003")));
 		Assert.Empty(list.Items);
