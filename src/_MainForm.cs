@@ -716,7 +716,7 @@ namespace SPSTemplateLanguageConverter
 						// order of the two replaces does not affect the result.
 						File = File.Replace("ltr"  , _SelectedDIR);
 						File = File.Replace("rtl"  , _SelectedDIR);
-						File = File.Replace("oldLCID"  , _SelectedLCID.ToString());
+						File = File.Replace(OldLCIDString  , _SelectedLCID.ToString());
 						oFile.WriteStringToFile(File ,DefaultPagePath);
 					}
 					catch{}

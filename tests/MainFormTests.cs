@@ -16,7 +16,7 @@ public class MainFormTests : IDisposable
 	const string Manifest = "<Web><Details><Language>1033</Language><TemplateCulture>en-US</TemplateCulture></Details>"
 		+ "<Files><File Name=\"default.aspx\" Src=\"{0}\" /></Files>"
 		+ "<Elements><Element Id=\"{1}\"><Element Name=\"Home\" /><Element Name=\"Help\" /></Element></Elements></Web>";
-	const string Page = "<html dir=\"ltr\"><body dir=\"rtl\" lang=\"oldLCID\"></body></html>";
+	const string Page = "<html dir=\"ltr\"><body dir=\"rtl\" lang=\"1033\"></body></html>";
 
 	readonly _MainForm _Form = new _MainForm();
 	readonly string _Folder = Path.Combine(Path.GetTempPath(), "tlc-" + Guid.NewGuid().ToString("N"));
