@@ -858,6 +858,10 @@ namespace SPSTemplateLanguageConverter
 			try
 			{
 				// /Y /E /L "out" "1033-WSS2.0.STP"
+				// The folder is emptied first, so no file of a template loaded before is packed
+				// into the new one.
+				if(Directory.Exists(_TemplateFolder))
+					Directory.Delete(_TemplateFolder,true);
 				ProcessStartInfo StartInfo  = new ProcessStartInfo();
 				StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 				StartInfo.FileName=Application.StartupPath + "\\EXTRACT.EXE";

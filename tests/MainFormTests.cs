@@ -60,14 +60,14 @@ public class MainFormTests : IDisposable
 		Assert.Equal(0, process.ExitCode);
 	}
 
-	string MakeTemplate(string manifest)
+	string MakeTemplate(string manifest, string page = "00000001.000")
 	{
 		string build = Path.Combine(_Folder, "build");
 		Directory.CreateDirectory(build);
 		File.WriteAllText(Path.Combine(build, "manifest.xml"), manifest);
-		File.WriteAllText(Path.Combine(build, "00000001.000"), Page);
+		File.WriteAllText(Path.Combine(build, page), Page);
 		string template = Path.Combine(_Folder, "site.stp");
-		Run(build, "gcab", "-c \"" + template + "\" manifest.xml 00000001.000");
+		Run(build, "gcab", "-c \"" + template + "\" manifest.xml " + page);
 		return template;
 	}
 
@@ -201,6 +201,7 @@ public class MainFormTests : IDisposable
 	[Fact]
 	public void CreateWritesTranslatedCopyBesideSource()
 	{
+		Load(MakeTemplate(string.Format(Manifest, "00000002.000", "1002"), "00000002.000"));
 		Load(MakeTemplate(string.Format(Manifest, "00000001.000", "1002")));
 		ChooseLanguage("French (France)");
 		Field<ComboBox>("_PageDirectioncomboBox").SelectedIndex = 1;
@@ -217,6 +218,7 @@ public class MainFormTests : IDisposable
 		Assert.Contains("<Language>1036</Language>", manifest);
 		Assert.Contains("<TemplateCulture>fr-FR</TemplateCulture>", manifest);
 		Assert.Equal("<html dir=\"rtl\"><body dir=\"rtl\" lang=\"1036\"></body></html>", File.ReadAllText(Path.Combine(unpacked, "00000001.000")));
+		Assert.False(File.Exists(Path.Combine(unpacked, "00000002.000")));
 	}
 
 	[Fact]
