@@ -719,7 +719,7 @@ namespace SPSTemplateLanguageConverter
 						File = File.Replace(OldLCIDString  , _SelectedLCID.ToString());
 						oFile.WriteStringToFile(File ,DefaultPagePath);
 					}
-					catch{}
+					catch{ throw; }
 				}
 			}
 			catch(Exception ex)
@@ -897,8 +897,11 @@ namespace SPSTemplateLanguageConverter
 				StartInfo.FileName=Application.StartupPath + "\\CABARC.EXE";
 				StartInfo.Arguments ="N \"" + path + "\\" + title + " " + _SelectedLanguageName + extension + "\" \"" + _TemplateFolder +"\\*.*\"";
 				Process CertUtil = Process.Start(StartInfo);
-				// Waiting for exit makes sure the archive is complete before the success message.
+				// Waiting for exit makes sure the archive is complete before the success message,
+				// and a failed archive is reported instead.
 				CertUtil.WaitForExit(); 
+				if(CertUtil.ExitCode != 0)
+					throw new Exception("The new template file could not be written");
 			}
 			catch(Exception ex)
 			{
