@@ -24,8 +24,8 @@ namespace SPSTemplateLanguageConverter
 		private System.Windows.Forms.TextBox _TemplateFileNameTextBox;
 		private System.Windows.Forms.TextBox _CultureShortNameTextBox;
 		internal System.Windows.Forms.TextBox _CultureNameTextBox;
-		private System.Windows.Forms.ComboBox _CultureShirtNamesComboBox;
-		private System.Windows.Forms.ComboBox _ColtureListNameComboBox;
+		private System.Windows.Forms.ComboBox _CultureShortNamesComboBox;
+		private System.Windows.Forms.ComboBox _CultureListNameComboBox;
 		internal System.Windows.Forms.Button _DisplayListCulture;
 		private System.Windows.Forms.Label label3;
 		private System.Windows.Forms.MainMenu mainMenu1;
@@ -102,8 +102,8 @@ namespace SPSTemplateLanguageConverter
 			this._BrowseButton = new System.Windows.Forms.Button();
 			this._CultureShortNameTextBox = new System.Windows.Forms.TextBox();
 			this._CultureNameTextBox = new System.Windows.Forms.TextBox();
-			this._CultureShirtNamesComboBox = new System.Windows.Forms.ComboBox();
-			this._ColtureListNameComboBox = new System.Windows.Forms.ComboBox();
+			this._CultureShortNamesComboBox = new System.Windows.Forms.ComboBox();
+			this._CultureListNameComboBox = new System.Windows.Forms.ComboBox();
 			this._DisplayListCulture = new System.Windows.Forms.Button();
 			this.label3 = new System.Windows.Forms.Label();
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
@@ -182,27 +182,27 @@ namespace SPSTemplateLanguageConverter
 			this._CultureNameTextBox.TabIndex = 48;
 			this._CultureNameTextBox.Text = "";
 			// 
-			// _CultureShirtNamesComboBox
+			// _CultureShortNamesComboBox
 			// 
-			this._CultureShirtNamesComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this._CultureShirtNamesComboBox.DropDownWidth = 100;
-			this._CultureShirtNamesComboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
-			this._CultureShirtNamesComboBox.Location = new System.Drawing.Point(344, 40);
-			this._CultureShirtNamesComboBox.Name = "_CultureShirtNamesComboBox";
-			this._CultureShirtNamesComboBox.Size = new System.Drawing.Size(32, 21);
-			this._CultureShirtNamesComboBox.TabIndex = 49;
+			this._CultureShortNamesComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this._CultureShortNamesComboBox.DropDownWidth = 100;
+			this._CultureShortNamesComboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
+			this._CultureShortNamesComboBox.Location = new System.Drawing.Point(344, 40);
+			this._CultureShortNamesComboBox.Name = "_CultureShortNamesComboBox";
+			this._CultureShortNamesComboBox.Size = new System.Drawing.Size(32, 21);
+			this._CultureShortNamesComboBox.TabIndex = 49;
 			// 
-			// _ColtureListNameComboBox
+			// _CultureListNameComboBox
 			// 
-			this._ColtureListNameComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this._ColtureListNameComboBox.DropDownWidth = 300;
-			this._ColtureListNameComboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
-			this._ColtureListNameComboBox.Location = new System.Drawing.Point(104, 40);
-			this._ColtureListNameComboBox.MaxDropDownItems = 20;
-			this._ColtureListNameComboBox.Name = "_ColtureListNameComboBox";
-			this._ColtureListNameComboBox.Size = new System.Drawing.Size(64, 21);
-			this._ColtureListNameComboBox.TabIndex = 47;
-			this._ColtureListNameComboBox.SelectedIndexChanged += new System.EventHandler(this._ColtureListNameComboBox_SelectedIndexChanged);
+			this._CultureListNameComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this._CultureListNameComboBox.DropDownWidth = 300;
+			this._CultureListNameComboBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F);
+			this._CultureListNameComboBox.Location = new System.Drawing.Point(104, 40);
+			this._CultureListNameComboBox.MaxDropDownItems = 20;
+			this._CultureListNameComboBox.Name = "_CultureListNameComboBox";
+			this._CultureListNameComboBox.Size = new System.Drawing.Size(64, 21);
+			this._CultureListNameComboBox.TabIndex = 47;
+			this._CultureListNameComboBox.SelectedIndexChanged += new System.EventHandler(this._CultureListNameComboBox_SelectedIndexChanged);
 			// 
 			// _DisplayListCulture
 			// 
@@ -405,8 +405,8 @@ namespace SPSTemplateLanguageConverter
 			this.Controls.Add(this._SiteLanguagePropertiesgroupBox);
 			this.Controls.Add(this._CultureShortNameTextBox);
 			this.Controls.Add(this._CultureNameTextBox);
-			this.Controls.Add(this._CultureShirtNamesComboBox);
-			this.Controls.Add(this._ColtureListNameComboBox);
+			this.Controls.Add(this._CultureShortNamesComboBox);
+			this.Controls.Add(this._CultureListNameComboBox);
 			this.Controls.Add(this._DisplayListCulture);
 			this.Controls.Add(this.label3);
 			this.Controls.Add(this._BrowseButton);
@@ -483,7 +483,7 @@ namespace SPSTemplateLanguageConverter
 
 			// Index 0 is the "Select" placeholder, so Create stays disabled until a real language
 			// is picked.
-			_Createbutton.Enabled = (_ColtureListNameComboBox.SelectedIndex > 0);
+			_Createbutton.Enabled = (_CultureListNameComboBox.SelectedIndex > 0);
 		}
 
 		private void LoadSelectedFile()
@@ -606,19 +606,19 @@ namespace SPSTemplateLanguageConverter
             }
                 // fill the combobox with culture names and shortname
 			
-				_CultureShirtNamesComboBox.Items.Add("");
+				_CultureShortNamesComboBox.Items.Add("");
 				// Both combos get a placeholder at index 0, so their indexes stay aligned. The
 				// selection handler reads the short name by the same index.
-				_ColtureListNameComboBox.Items.Add("Select");
+				_CultureListNameComboBox.Items.Add("Select");
 			
 				foreach(string key in sl.Keys)
 				{
-					_CultureShirtNamesComboBox.Items.Add(sl[key].ToString());
-					_ColtureListNameComboBox.Items.Add(key);
+					_CultureShortNamesComboBox.Items.Add(sl[key].ToString());
+					_CultureListNameComboBox.Items.Add(key);
 				}
 
 
-			_ColtureListNameComboBox.SelectedIndex = 0;
+			_CultureListNameComboBox.SelectedIndex = 0;
 	
 			//page direction
 			_PageDirectioncomboBox.SelectedIndex = 0;
@@ -630,21 +630,21 @@ namespace SPSTemplateLanguageConverter
 		{
 			// The drop-down is moved over the name text box and widened to span both the name and
 			// short-name boxes, so the list appears under the read-only fields.
-			_ColtureListNameComboBox.Left = _CultureNameTextBox.Left +1;
-			_ColtureListNameComboBox.DropDownWidth = _CultureShortNameTextBox.Right - _CultureNameTextBox.Left -1;
-			_ColtureListNameComboBox.DroppedDown = !_ColtureListNameComboBox.DroppedDown;
+			_CultureListNameComboBox.Left = _CultureNameTextBox.Left +1;
+			_CultureListNameComboBox.DropDownWidth = _CultureShortNameTextBox.Right - _CultureNameTextBox.Left -1;
+			_CultureListNameComboBox.DroppedDown = !_CultureListNameComboBox.DroppedDown;
 		}
 
-		private void _ColtureListNameComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void _CultureListNameComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			_CultureNameTextBox.Text =_ColtureListNameComboBox.SelectedItem.ToString().Trim();
-			_CultureShortNameTextBox.Text = _CultureShirtNamesComboBox.Items[_ColtureListNameComboBox.SelectedIndex].ToString().Trim();
+			_CultureNameTextBox.Text =_CultureListNameComboBox.SelectedItem.ToString().Trim();
+			_CultureShortNameTextBox.Text = _CultureShortNamesComboBox.Items[_CultureListNameComboBox.SelectedIndex].ToString().Trim();
 
 			CultureInfo ci= new CultureInfo(_CultureShortNameTextBox.Text);
 			_SelectedLCID = ci.LCID;
 			_SelectedLanguageName = ci.Name;
 
-			_Createbutton.Enabled = (_ColtureListNameComboBox.SelectedIndex > 0) && (_TemplateFileNameTextBox.Text.Length >0);
+			_Createbutton.Enabled = (_CultureListNameComboBox.SelectedIndex > 0) && (_TemplateFileNameTextBox.Text.Length >0);
 		}
 		#endregion
 

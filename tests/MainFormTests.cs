@@ -112,15 +112,15 @@ public class MainFormTests : IDisposable
 
 	void ChooseLanguage(string displayName)
 	{
-		ComboBox names = Field<ComboBox>("_ColtureListNameComboBox");
+		ComboBox names = Field<ComboBox>("_CultureListNameComboBox");
 		names.SelectedIndex = names.Items.IndexOf(displayName);
 	}
 
 	[Fact]
 	public void StartFillsLanguageListSortedByNameWithShortNamesAligned()
 	{
-		ComboBox names = Field<ComboBox>("_ColtureListNameComboBox");
-		ComboBox shortNames = Field<ComboBox>("_CultureShirtNamesComboBox");
+		ComboBox names = Field<ComboBox>("_CultureListNameComboBox");
+		ComboBox shortNames = Field<ComboBox>("_CultureShortNamesComboBox");
 		string[] lines = File.ReadAllLines(Path.Combine(Application.StartupPath, "LanguageNames.txt"));
 
 		Assert.Equal("Select", names.Items[0]);
@@ -147,7 +147,7 @@ public class MainFormTests : IDisposable
 		Assert.Equal(1031, Field<int>("_SelectedLCID"));
 		Assert.True(Field<Button>("_Createbutton").Enabled);
 
-		Field<ComboBox>("_ColtureListNameComboBox").SelectedIndex = 0;
+		Field<ComboBox>("_CultureListNameComboBox").SelectedIndex = 0;
 		Assert.False(Field<Button>("_Createbutton").Enabled);
 	}
 
