@@ -45,7 +45,7 @@ namespace SPSTemplateLanguageConverter
 		int _SelectedLCID=1033;
 		string _SelectedLanguageName ="en-us";
 		string _SelectedDIR ="ltr";
-		System.Windows.Forms.ListViewItem _PrevouslySelectedItem = null;
+		System.Windows.Forms.ListViewItem _PreviouslySelectedItem = null;
 		Hashtable _ToolbarList = new Hashtable();
 		ProgressDialog _ProgressDialog = null;
 		Thread _oCreatorThread = null;
@@ -440,8 +440,8 @@ namespace SPSTemplateLanguageConverter
 
 		private void _BrowseButton_Click(object sender, System.EventArgs e)
 		{
-			DialogResult oResponce = _openFileDialog.ShowDialog(this);
-			if(oResponce == DialogResult.Cancel)
+			DialogResult oResponse = _openFileDialog.ShowDialog(this);
+			if(oResponse == DialogResult.Cancel)
 				return;
 			_TemplateFileNameTextBox.Text = _openFileDialog.FileName;
 			
@@ -537,11 +537,11 @@ namespace SPSTemplateLanguageConverter
 		{
 			// An edit in the overlay text box reaches the list only when the selection moves.
 			// Commit any pending edit here so the last caption typed is not lost.
-			if(_PrevouslySelectedItem != null)
+			if(_PreviouslySelectedItem != null)
 			{
-				_PrevouslySelectedItem.SubItems[1].Text = _EditItemTextBox.Text;
+				_PreviouslySelectedItem.SubItems[1].Text = _EditItemTextBox.Text;
 				_EditItemTextBox.Visible = false;
-				_PrevouslySelectedItem = null;
+				_PreviouslySelectedItem = null;
 			}
 
 			_ProgressDialog = new ProgressDialog();
@@ -648,7 +648,7 @@ namespace SPSTemplateLanguageConverter
 		}
 		#endregion
 
-		#region Proccess Template Files
+		#region Process Template Files
 		private void ProcessManifest()
 		{
 			try
@@ -776,18 +776,18 @@ namespace SPSTemplateLanguageConverter
 				_EditItemTextBox.Visible = true;
 				// When nothing is selected, SelectedItems[0] throws and the catch below commits
 				// the pending edit and hides the box.
-				_PrevouslySelectedItem = _MaintoolbarLinksListView.SelectedItems[0];
-				_EditItemTextBox.Text = _PrevouslySelectedItem.SubItems[1].Text;
+				_PreviouslySelectedItem = _MaintoolbarLinksListView.SelectedItems[0];
+				_EditItemTextBox.Text = _PreviouslySelectedItem.SubItems[1].Text;
 				_EditItemTextBox.Focus();
 				_EditItemTextBox.SelectAll();
 			}
 			catch
 			{
-				if(_PrevouslySelectedItem != null)
+				if(_PreviouslySelectedItem != null)
 				{
-					_PrevouslySelectedItem.SubItems[1].Text = _EditItemTextBox.Text;
+					_PreviouslySelectedItem.SubItems[1].Text = _EditItemTextBox.Text;
 					_EditItemTextBox.Visible = false;		
-					_PrevouslySelectedItem =null;
+					_PreviouslySelectedItem =null;
 				}
 				
 			}
@@ -808,7 +808,7 @@ namespace SPSTemplateLanguageConverter
 
 		private void _MaintoolbarLinksListView_Enter(object sender, System.EventArgs e)
 		{
-			if(_PrevouslySelectedItem != null)
+			if(_PreviouslySelectedItem != null)
 			{
 				_EditItemTextBox.Focus();
 			}
@@ -816,7 +816,7 @@ namespace SPSTemplateLanguageConverter
 
 		private void _MaintoolbarLinksListView_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(_PrevouslySelectedItem != null)
+			if(_PreviouslySelectedItem != null)
 			{
 				_EditItemTextBox.Focus();
 			}
@@ -961,7 +961,7 @@ namespace SPSTemplateLanguageConverter
 
 		private void _MainForm_Enter(object sender, System.EventArgs e)
 		{
-			if(_PrevouslySelectedItem != null)
+			if(_PreviouslySelectedItem != null)
 			{
 				_EditItemTextBox.Focus();
 			}
@@ -969,7 +969,7 @@ namespace SPSTemplateLanguageConverter
 
 		private void _MainForm_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(_PrevouslySelectedItem != null)
+			if(_PreviouslySelectedItem != null)
 			{
 				_EditItemTextBox.Focus();
 			}
