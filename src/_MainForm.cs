@@ -868,8 +868,8 @@ namespace SPSTemplateLanguageConverter
 				// Unpacks the template into the per-run folder. WaitForExit makes sure the files
 				// exist before manifest.xml is loaded.
 				StartInfo.Arguments ="/Y /E /L \"" + _TemplateFolder + "\" \"" + _TemplateFileNameTextBox.Text+"\"";
-				Process CertUtil = Process.Start(StartInfo);
-				CertUtil.WaitForExit(); 
+				Process ExtractProcess = Process.Start(StartInfo);
+				ExtractProcess.WaitForExit(); 
 			}
 			catch(Exception ex)
 			{
@@ -896,11 +896,11 @@ namespace SPSTemplateLanguageConverter
 
 				StartInfo.FileName=Application.StartupPath + "\\CABARC.EXE";
 				StartInfo.Arguments ="N \"" + path + "\\" + title + " " + _SelectedLanguageName + extension + "\" \"" + _TemplateFolder +"\\*.*\"";
-				Process CertUtil = Process.Start(StartInfo);
+				Process CabarcProcess = Process.Start(StartInfo);
 				// Waiting for exit makes sure the archive is complete before the success message,
 				// and a failed archive is reported instead.
-				CertUtil.WaitForExit(); 
-				if(CertUtil.ExitCode != 0)
+				CabarcProcess.WaitForExit(); 
+				if(CabarcProcess.ExitCode != 0)
 					throw new Exception("The new template file could not be written");
 			}
 			catch(Exception ex)
