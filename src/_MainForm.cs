@@ -895,7 +895,7 @@ namespace SPSTemplateLanguageConverter
 					File.Delete(target);
 
 				StartInfo.FileName=Application.StartupPath + "\\CABARC.EXE";
-				StartInfo.Arguments ="N \"" + path + "\\" + title + " " + _SelectedLanguageName + extension + "\" \"" + _TemplateFolder +"\\*.*\"";
+				StartInfo.Arguments ="N \"" + target + "\" \"" + _TemplateFolder +"\\*.*\"";
 				Process CabarcProcess = Process.Start(StartInfo);
 				// Waiting for exit makes sure the archive is complete before the success message,
 				// and a failed archive is reported instead.
