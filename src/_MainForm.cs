@@ -833,16 +833,16 @@ namespace SPSTemplateLanguageConverter
 
 		private void _EditItemTextBox_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			// KeyValue 38 is up, 40 is down and 13 is Enter. The selection wraps around at both
-			// ends, which fires SelectedIndexChanged and moves the edit box.
-			if(e.KeyValue == 38)       //KeyArrowUp Event
+			// The selection wraps around at both ends, which fires SelectedIndexChanged and moves
+			// the edit box.
+			if(e.KeyCode == Keys.Up)
 			{
 				if(_MaintoolbarLinksListView.SelectedIndices[0] > 0)
 					_MaintoolbarLinksListView.Items[_MaintoolbarLinksListView.SelectedIndices[0] - 1].Selected = true;
 				else
 					_MaintoolbarLinksListView.Items[_MaintoolbarLinksListView.Items.Count - 1].Selected = true;
 			}
-			if(e.KeyValue == 40 || e.KeyValue == 13)		//KeyArrowDown || EnterKey Event
+			if(e.KeyCode == Keys.Down || e.KeyCode == Keys.Enter)
 			{
 				if(_MaintoolbarLinksListView.SelectedIndices[0] + 1 < _MaintoolbarLinksListView.Items.Count)
 					_MaintoolbarLinksListView.Items[_MaintoolbarLinksListView.SelectedIndices[0] + 1].Selected = true;
