@@ -912,16 +912,16 @@ namespace SPSTemplateLanguageConverter
 
 		#endregion
 
-		#region
+		#region WM_NOTIFY handler
         // ********************************************************************* 
         // Windows Message Notification (see Windows headers) 
         // ********************************************************************* 
         public const int HDN_FIRST = -300; 
         /// <summary>
-        /// HDN_PAINT is a custom notification code derived from HDN_FIRST. It is matched against
-        /// the NMHDR code field.
+        /// HDN_ITEMCHANGEDW tells that a header item, such as a column's width, has changed. It is
+        /// matched against the NMHDR code field.
         /// </summary>
-        public const int HDN_PAINT = (HDN_FIRST-21); 
+        public const int HDN_ITEMCHANGEDW = (HDN_FIRST-21); 
         public const int WM_NOTIFY = 0x4E; 
  
         // ********************************************************************* 
@@ -943,10 +943,10 @@ namespace SPSTemplateLanguageConverter
 		{
 				if (m.Msg == WM_NOTIFY) 
 				{ 
-					// Header paint notifications also arrive when columns are resized or scrolled,
-					// so the edit box is repositioned to stay aligned with its cell.
+					// When a column is resized, the edit box is repositioned to stay aligned with
+					// its cell.
 					NMHDR nmhdr = (NMHDR) m.GetLParam(typeof(NMHDR)); 
-					if (nmhdr.code == HDN_PAINT) 
+					if (nmhdr.code == HDN_ITEMCHANGEDW) 
 						PositionTextBox(); 
 				} 
 				base.WndProc(ref m); 
